@@ -191,9 +191,9 @@ public class PhysicBall : MonoBehaviour
                 score1.IncreaseScore();
             }
 
-            // A win needs exactly 11 with a lead of at least 3; a 11–9 score continues, and play
-            // after that can pass 11 without ever matching this check.
-            if (score0.score == 11 && (score0.score - score1.score) > 2)
+            // A win needs 11 or more with a lead of at least 3; a 11–9 score continues until the
+            // lead is reached.
+            if (score0.score >= 11 && (score0.score - score1.score) > 2)
             {
                 winMessage.SetActive(true);
                 winText.text = "Red Player Wins";
@@ -201,7 +201,7 @@ public class PhysicBall : MonoBehaviour
                 TowerGameController.instance.RemoveBall(GetComponent<Rigidbody2D>());
                 gameEnded = true;
             }
-            else if (score1.score == 11 && (score1.score - score0.score) > 2)
+            else if (score1.score >= 11 && (score1.score - score0.score) > 2)
             {
                 winMessage.SetActive(true);
                 winText.text = "Blue Player Wins";
