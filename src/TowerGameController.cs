@@ -99,8 +99,9 @@ public class TowerGameController : MonoBehaviour
     {
         yield return new WaitForSeconds(delayTime);
 
-        // Guards against a turret queued twice within the delay.
-        if (!towers.Contains(tower))
+        // Guards against a turret queued twice within the delay, and one captured (hidden) or
+        // destroyed while it waited.
+        if (tower != null && tower.activeSelf && !towers.Contains(tower))
             towers.Add(tower);
     }
 

@@ -163,11 +163,13 @@ public class GameTests
     public void BallCapturesTurretsAndOwnerReleasesOldestBehindIt()
     {
         Start(1);
-        Host.Run("55");
+        Host.Run("45");
         Assert.True(Host.ball.isblue());
         var tower = Host.towers[1].gameObject;
         Place(3.4f, -2.5f, 0, 0);
         Assert.Contains("towers red 0 blue 1", Host.Run(""));
+        // Captured before its 1 s registration ends, it stays out of the forces.
+        Host.Run("10");
         Assert.False(tower.activeSelf);
         Assert.DoesNotContain(tower, Host.controller.towers);
         Assert.Equal(1, Host.ball.turretCaptured.plays);
