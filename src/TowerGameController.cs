@@ -47,24 +47,24 @@ public class TowerGameController : MonoBehaviour
     {
         foreach (Rigidbody2D rb in balls)
         {
-            foreach (GameObject vector in towers)
+            foreach (GameObject tower in towers)
             {
-                if (vector.activeSelf)
+                if (tower.activeSelf)
                 {
 
-                    Vector3 aux = (rb.transform.position - vector.transform.position).normalized;
+                    Vector3 direction = (rb.transform.position - tower.transform.position).normalized;
 
                     // Horizontal pull is scaled by 0.8 so turrets bend paths vertically more than
                     // they slow rallies.
-                    aux = new Vector3(aux.x * 0.8f, aux.y, 0);
+                    direction = new Vector3(direction.x * 0.8f, direction.y, 0);
 
-                    if (vector.GetComponent<Tower>().isBlue())
+                    if (tower.GetComponent<Tower>().isBlue())
                     {
-                        rb.AddForce(strenght * aux / Mathf.Pow((rb.transform.position - vector.transform.position).sqrMagnitude, pow));
+                        rb.AddForce(strenght * direction / Mathf.Pow((rb.transform.position - tower.transform.position).sqrMagnitude, pow));
                     }
                     else
                     {
-                        rb.AddForce(strenght * -aux / Mathf.Pow((rb.transform.position - vector.transform.position).sqrMagnitude, pow));
+                        rb.AddForce(strenght * -direction / Mathf.Pow((rb.transform.position - tower.transform.position).sqrMagnitude, pow));
                     }
                 }
             }
