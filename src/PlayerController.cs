@@ -11,7 +11,7 @@ public class PlayerController : MonoBehaviour
     private KeyCode up, down, powerUp;
     private int score;
 
-    private Rigidbody2D aux;
+    private Rigidbody2D ballBody;
 
     private Bounce bounce;
 
@@ -66,15 +66,15 @@ public class PlayerController : MonoBehaviour
             {
                 go.GetComponent<PhysicBall>().isAI = true;
 
-                aux = go.GetComponent<Rigidbody2D>();
+                ballBody = go.GetComponent<Rigidbody2D>();
 
                 // Only balls moving left are tracked; the target is the one predicted to reach
                 // this paddle's x soonest, and its current y becomes the aim.
-                if (aux.velocity.x < 0)
+                if (ballBody.velocity.x < 0)
                 {
-                    if (-(go.transform.position.x - this.transform.position.x) / aux.velocity.x < nearestTime)
+                    if (-(go.transform.position.x - this.transform.position.x) / ballBody.velocity.x < nearestTime)
                     {
-                        nearestTime = -(go.transform.position.x - this.transform.position.x) / aux.velocity.x;
+                        nearestTime = -(go.transform.position.x - this.transform.position.x) / ballBody.velocity.x;
                         objectiveY = go.transform.position.y;
                     }
                 }
