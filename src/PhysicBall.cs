@@ -133,7 +133,7 @@ public class PhysicBall : MonoBehaviour
         // After the match ends the ball is pinned every frame and Return is the only way out.
         if(gameEnded)
         {
-            rb.velocity = new Vector3(0, 0 , 0);
+            rb.velocity = Vector2.zero;
 
             if(Input.GetKeyDown(KeyCode.Return))
             {
